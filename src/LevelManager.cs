@@ -450,7 +450,7 @@ public class LevelManager : MonoBehaviour, EnterIntoTrigger
 		}		
 		else if (Utiltiy.LevelState.CurrentLevel == 6)
 		{
-			m_l6Classmate2.SetActive(false);
+			m_l6Classmate.SetActive(false);
 			m_l6Specifics.transform.GetChild(1).gameObject.SetActive(false);
 		}		
 		else if (Utiltiy.LevelState.CurrentLevel == 7)

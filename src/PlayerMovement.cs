@@ -107,7 +107,9 @@ public class PlayerMovement : MonoBehaviour, PlayerMovementListener {
 				if (Utiltiy.LevelState.CurrentLevel == 2 || Utiltiy.LevelState.CurrentLevel == 7) {
 					trigger.TriggerSuccess ();
 					// m_Noddles is only set when the Pan is placed on level 2 or 7.
-					m_Noddles.SetActive (true);
+					if (m_Noddles != null) {
+						m_Noddles.SetActive (true);
+					}
 				} else if (Utiltiy.LevelState.CurrentLevel == 3 || 
 					Utiltiy.LevelState.CurrentLevel == 4 ||
 					Utiltiy.LevelState.CurrentLevel == 8 || 
