@@ -181,7 +181,7 @@ public class PlayerController : MonoBehaviour
 		}	
 		else if (m_Horizontal >= -1 && m_Horizontal <= -.5f) 
 		{
-			if (m_Horizontal >= -.8 && m_Horizontal <= -.5f) 
+			if (m_Horizontal >= -.8f && m_Horizontal <= -.5f) 
 			{
 				m_Animator.SetFloat ("Horizontal", m_TurnAmount);
 				transform.Rotate (0, -45 * Time.deltaTime * -m_Horizontal, 0f);
