@@ -308,7 +308,7 @@ public class Scene
 	{
 		GameObject level = Specifics(n);
 		Make("Arrow", level, 100 * n);
-		Make("Carried", level, 100 * n, active: false);
+		Make("Friend", level, 100 * n);
 		pickItem bully = Volume("Bully", level, 20);
 		bully.PlayAnimation = true;
 		bully.gameObject.AddComponent<Animator>().SetBool("point", true);

@@ -100,6 +100,7 @@ public class GameTests : IDisposable
 		Play(s, "tap push2, wait 4");
 		Assert.Equal("Hit", second.GetComponent<Animator>().clip);
 		Assert.True(LevelState.levelCleared());
+		Assert.False(Child(bully.transform.parent.gameObject, 1).activeSelf);
 	}
 
 	[Theory, InlineData(2, "Book"), InlineData(9, "Book"), InlineData(4, "Ball")]
@@ -217,6 +218,7 @@ public class GameTests : IDisposable
 		float before = Distance();
 		Play(s, "wait 1");
 		Assert.Equal(before - 2, Distance(), 1);
+		Play(s, "stick 0 1, wait 1, stick 0 0, wait 0.1");
 		AssertFaces(principal, s.Player);
 		Play(s, "wait 12");
 		Assert.InRange(Distance(), 4.9, 5);
