@@ -97,9 +97,9 @@ public class Scene
 
 		// The levels, each 100 units apart along x: spawn point, then its specifics, children in
 		// the order that LevelManager and PlayerMovement index them.
-		Level.m_l1Principal = Chaser(Errand(1, "Report", "Exit"), false);
+		Level.m_l1Principal = Chaser("Principal", Errand(1, "Report", "Exit"), false);
 		(movement.m_Bully, movement.m_Bully2) = Bullies(2);
-		Level.m_l3Teacher = Chaser(Errand(3, "Eraser", "Exit"), true);
+		Level.m_l3Teacher = Chaser("Teacher", Errand(3, "Eraser", "Exit"), true);
 		Errand(4, "Ball", "Girls");
 		pickItem escape = Errand(5, "Notes", "Escape").transform.GetChild(2).GetComponent<pickItem>();
 		(escape.placeItem, escape.throwParticles, escape.m_Animation) = (false, true, 1);
@@ -114,12 +114,12 @@ public class Scene
 		Make("PrankSpot", l6, 600);
 		Volume("dirtycloth", l6, -20).pickupItem = true;
 		Volume("Class", l6, -40).placeItem = true;
-		Level.m_l6Classmate = Chaser(l6, true, 25);
+		Level.m_l6Classmate = Chaser("Classmate", l6, true, 25);
 		Level.m_l6Classmate2 = Make("Classmate2", l6, 602, 25);
 		Level.m_l6Classmate2.AddComponent<Animator>().SetBool("Talk", true);
 
 		Errand(7, "Bag", "Friend");
-		Level.m_l8Principal = Chaser(Errand(8, "Report", "Exit"), false);
+		Level.m_l8Principal = Chaser("Principal", Errand(8, "Report", "Exit"), false);
 		(movement.m_Bully3, movement.m_Bully4) = Bullies(9);
 		Errand(10, "Ball", "Girls");
 
@@ -287,11 +287,9 @@ public class Scene
 	}
 
 	/// <summary>A chaser with its hidden catch radius, 12 units wide, reaching past the 5 where it stops.</summary>
-	GameObject Chaser(GameObject level, bool writing, float z = 40)
+	GameObject Chaser(string name, GameObject level, bool writing, float z = 40)
 	{
-		GameObject chaser = Make(writing ? "Teacher" : "Principal", level, level.transform.position.x, z);
-		if (level.name == "L6")
-			chaser.name = "Classmate";
+		GameObject chaser = Make(name, level, level.transform.position.x, z);
 		chaser.AddComponent<Animator>().SetBool("Writing", writing);
 		NavMeshAgent agent = chaser.AddComponent<NavMeshAgent>();
 		agent.enabled = false;
