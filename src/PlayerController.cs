@@ -37,8 +37,7 @@ public class PlayerController : MonoBehaviour
 
 	RaycastHit hit;
 	/// <summary>
-	/// Overwritten in Start with every layer except layer 8, though the raycast below does not pass
-	/// this mask.
+	/// Overwritten in Start with every layer except layer 8, which the raycast below passes over.
 	/// </summary>
 	LayerMask mask = 8;
 
@@ -125,7 +124,7 @@ public class PlayerController : MonoBehaviour
 		{
 			if (!b_Ignore) 
 			{
-				if (Physics.Raycast (GPoint.position, -Vector3.up, out hit))
+				if (Physics.Raycast (GPoint.position, -Vector3.up, out hit, Mathf.Infinity, mask))
 				{				
 					// Snaps only onto colliders on layer 10 and only when more than 0.5 units
 					// away, each time moving 80 percent of the vertical gap, for example from 2.0

@@ -128,6 +128,7 @@ public class PlayerMovement : MonoBehaviour, PlayerMovementListener {
 	{
 		m_PickUpButton.SetActive (false);
 		if (placeItem) {
+			placeItem = false;
 			normalizeTime = 0.8f;
 			if (m_Animation == 1) {
 				m_Animator.SetBool ("carry", false);
@@ -195,6 +196,7 @@ public class PlayerMovement : MonoBehaviour, PlayerMovementListener {
 				StartCoroutine (Washing ());
 			}
 		} else if (throwParticles) {
+			throwParticles = false;
 			normalizeTime = 0.8f;
 			if (m_Animation == 1) {
 				m_Animator.SetBool ("craft", true);

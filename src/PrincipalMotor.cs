@@ -36,13 +36,14 @@ public class PrincipalMotor : MonoBehaviour
 			{
 				agent.destination = player.transform.position;
 				
-				// Beyond 5 units it walks and faces the player on the horizontal plane only.
-				// Within 5 units it stops and re-fires "point" every frame.
+				// Beyond 5 units it walks, again after a stop, and faces the player on the horizontal
+				// plane only. Within 5 units it stops and re-fires "point" every frame.
 				if (Vector3.Distance (player.transform.position, gameObject.transform.position) > 5)
 				{
 					if (!gameObject.GetComponent<Animator>().GetBool("walk"))
 					{
 						gameObject.GetComponent<Animator>().SetBool("walk", true);
+						agent.Resume();
 					}				
 					
 					position = player.transform.position;

@@ -91,6 +91,8 @@ namespace UnityEngine.AI
 
 		public void Stop() { m_Stopped = true; }
 
+		public void Resume() { m_Stopped = false; }
+
 		internal void Step()
 		{
 			Vector3 way = destination - transform.position;

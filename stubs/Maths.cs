@@ -69,6 +69,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Deg2Rad = (float)(System.Math.PI / 180);
+		public const float Infinity = float.PositiveInfinity;
 
 		public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
 	}
@@ -83,5 +84,6 @@ namespace UnityEngine
 		public int value;
 
 		public static implicit operator LayerMask(int value) => new LayerMask { value = value };
+		public static implicit operator int(LayerMask mask) => mask.value;
 	}
 }

@@ -45,15 +45,19 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>The nearest solid box along the ray, passing over a box that holds the origin.</summary>
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit)
+		/// <summary>
+		/// The nearest solid box within maxDistance along the ray, on a layer of the mask, passing over
+		/// a box that holds the origin.
+		/// </summary>
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = ~0)
 		{
 			hit = new RaycastHit();
-			float nearest = float.PositiveInfinity;
+			float nearest = maxDistance;
 			direction.Normalize();
 			foreach (Collider c in Engine.Live<Collider>())
 			{
-				float distance = c.enabled && !c.isTrigger && !c.Contains(origin) ? c.Cast(origin, direction) : float.PositiveInfinity;
+				bool solid = c.enabled && !c.isTrigger && (layerMask & 1 << c.gameObject.layer) != 0 && !c.Contains(origin);
+				float distance = solid ? c.Cast(origin, direction) : float.PositiveInfinity;
 				if (distance < nearest)
 				{
 					nearest = distance;

@@ -226,6 +226,12 @@ public class GameTests : IDisposable
 		Assert.Equal("point", principal.GetComponent<Animator>().clip);
 		Play(s, "wait 1");
 		Assert.InRange(Distance(), 4.9, 5);
+		// Once the player is away again, it walks after him again.
+		Play(s, "goto Spawn1");
+		before = Distance();
+		Play(s, "wait 1");
+		Assert.True(principal.GetComponent<Animator>().GetBool("walk"));
+		Assert.Equal(before - 2, Distance(), 1);
 	}
 
 	[Fact]
