@@ -49,7 +49,7 @@ namespace UnityEngine
 		/// The nearest solid box within maxDistance along the ray, on a layer of the mask, passing over
 		/// a box that holds the origin.
 		/// </summary>
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = ~0)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
 		{
 			hit = new RaycastHit();
 			float nearest = maxDistance;
