@@ -85,7 +85,7 @@ public class LevelManager : MonoBehaviour, EnterIntoTrigger
 	/// Used as level number ten in the Triggered and successWait chains, so changing this value
 	/// changes which level those branches serve.
 	/// </summary>
-	const int PLAYER = 10;
+	const int LEVEL_TEN = 10;
 	
 	string m_CarName = string.Empty;
 	
@@ -362,7 +362,7 @@ public class LevelManager : MonoBehaviour, EnterIntoTrigger
 			
 			failwindow();
 		}
-		else if (Utiltiy.LevelState.CurrentLevel == PLAYER)
+		else if (Utiltiy.LevelState.CurrentLevel == LEVEL_TEN)
 		{
 			GetComponent<AudioSource>().PlayOneShot(m_PushAudio, 1f);
 			m_l10Specifics.transform.GetChild(0).gameObject.SetActive(false);
@@ -465,7 +465,7 @@ public class LevelManager : MonoBehaviour, EnterIntoTrigger
 		{
 			m_l9Specifics.transform.GetChild(1).gameObject.SetActive(false);		
 		}
-		else if (Utiltiy.LevelState.CurrentLevel == PLAYER)
+		else if (Utiltiy.LevelState.CurrentLevel == LEVEL_TEN)
 		{
 			m_l10Specifics.transform.GetChild(1).gameObject.SetActive(false);
 		}
