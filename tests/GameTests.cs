@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// Each job of shared/jobs.md played through the example's scene and commands.
+/// Each level and part of the game played through the example's scene and commands.
 public class GameTests : IDisposable
 {
 	public void Dispose()

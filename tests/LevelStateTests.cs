@@ -3,7 +3,7 @@ using Xunit;
 
 public class LevelStateTests
 {
-	/// Job 20: the level state keeps its values until changed.
+	/// The level state keeps its values until changed.
 	[Fact]
 	public void LevelStateKeepsItsValuesUntilChanged()
 	{
